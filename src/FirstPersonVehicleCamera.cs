@@ -1,0 +1,51 @@
+using UnityEngine;
+using UnityEngine.InputSystem; // NOUVEAU SYSTÈME
+
+public class FirstPersonVehicleCamera : MonoBehaviour
+{
+    [Header("Camera Settings")]
+    public float mouseSensitivity = 10f;
+    public float minXRotation = -60f; 
+    public float maxXRotation = 60f;  
+    public float minYRotation = -90f; 
+    public float maxYRotation = 90f; 
+
+    private float xRotation = 0f;
+    private float yRotation = 0f;
+
+    private Quaternion startRotation;
+
+    private void Start()
+    {
+        // Offsets are applied on top of this rest pose, so the limits are relative to the seated
+        // view and the look follows the car.
+        startRotation = transform.localRotation;
+        Cursor.lockState = CursorLockMode.Locked; 
+        Cursor.visible = false; 
+    }
+
+    void Update()
+    {
+        if (Mouse.current == null) return;
+
+        // NOUVEAU SYSTÈME : Lecture fluide du mouvement de la souris
+        Vector2 mouseDelta = Mouse.current.delta.ReadValue();
+        
+        // On multiplie par Time.deltaTime pour que la sensibilité ne dépende pas des FPS
+        float mouseX = mouseDelta.x * mouseSensitivity * Time.deltaTime;
+        // With sensitivity 10, a 20-pixel move at 60 fps turns about 3.3 degrees. When the
+        // timescale is zero, the view stays still.
+        float mouseY = mouseDelta.y * mouseSensitivity * Time.deltaTime;
+
+        // Vertical rotation
+        xRotation -= mouseY;
+        xRotation = Mathf.Clamp(xRotation, minXRotation, maxXRotation);
+
+        // Horizontal rotation
+        yRotation += mouseX;
+        yRotation = Mathf.Clamp(yRotation, minYRotation, maxYRotation);
+
+        Quaternion localRotationOffset = Quaternion.Euler(xRotation, yRotation, 0f);
+        transform.localRotation = startRotation * localRotationOffset;
+    }
+}
