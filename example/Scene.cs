@@ -141,7 +141,7 @@ public class Scene
             Invariant($"player {Player.transform.position} speed {new Vector3(velocity.x, 0, velocity.z).magnitude:F2} grounded {Animator.GetBool("AuSol")} Vitesse {Animator.GetFloat("Vitesse"):F2}"),
             Invariant($"pitch {Signed(look.x):F1} yaw {Signed(look.y):F1} | camera {cameras}"),
             Invariant($"motor {string.Join("/", Wheels.Select(w => w.motorTorque))} brake {string.Join("/", Wheels.Select(w => w.brakeTorque))} steer {string.Join("/", Wheels.Select(w => w.steerAngle))}"),
-            Invariant($"photo {(Hud.activeSelf ? "off" : "on")} timeScale {Time.timeScale} | prompt {(Prompt.activeSelf ? "shown" : "hidden")} | follower {Follower.transform.position}"));
+            Invariant($"photo {(Hud.activeSelf ? "off" : "on")} pitch {Signed(PhotoCamera.transform.eulerAngles.x):F1} timeScale {Time.timeScale} | prompt {(Prompt.activeSelf ? "shown" : "hidden")} | follower {Follower.transform.position}"));
     }
 
     static float Signed(float angle) => angle > 180f ? angle - 360f : angle;

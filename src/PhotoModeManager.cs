@@ -75,9 +75,9 @@ public class PhotoModeManager : MonoBehaviour
             photoCamera.transform.rotation = activeCamera.transform.rotation;
 
             // Seed the look angles from the copied pose so the first mouse movement continues from
-            // the current view.
+            // the current view. eulerAngles reads 0..360, so the pitch is brought into -180..180.
             Vector3 startRot = photoCamera.transform.eulerAngles;
-            rotationX = startRot.x;
+            rotationX = startRot.x > 180f ? startRot.x - 360f : startRot.x;
             rotationY = startRot.y;
 
             // On coupe la caméra active de l'histoire, et on lance la Freecam

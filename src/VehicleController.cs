@@ -62,9 +62,9 @@ public class VehicleController : MonoBehaviour
         // VERTICAL: W or S
         if (Keyboard.current == null) return;
 
-        // W gives -1 and S gives +1. Holding both cancels to zero torque.
-        float forwardInput = (Keyboard.current.wKey.isPressed) ? -1f : 0f;
-        float backwardInput = (Keyboard.current.sKey.isPressed) ? 1f : 0f;
+        // W gives +1 and S gives -1. Holding both cancels to zero torque.
+        float forwardInput = (Keyboard.current.wKey.isPressed) ? 1f : 0f;
+        float backwardInput = (Keyboard.current.sKey.isPressed) ? -1f : 0f;
         verticalInput = forwardInput + backwardInput;
 
         // HORIZONTAL: A or D

@@ -19,4 +19,25 @@ public class JobTests
         scene.Run("w shift 10");
         Assert.Equal(8f, ForwardSpeed, 3);
     }
+
+    [Fact]
+    public void DriveForwardWithW()
+    {
+        scene.Run("w 40");
+        scene.Run("e");
+        scene.Run("w 2");
+        Assert.All(scene.Wheels, wheel => Assert.Equal(1500f, wheel.motorTorque));
+        scene.Run("s 2");
+        Assert.All(scene.Wheels, wheel => Assert.Equal(-1500f, wheel.motorTorque));
+    }
+
+    [Fact]
+    public void PhotoModeKeepsAnUpwardView()
+    {
+        scene.Run("mouse 0 20");
+        scene.Run("p");
+        scene.Run("");
+        Assert.Equal(350f, scene.PlayerCamera.transform.eulerAngles.x, 2);
+        Assert.Equal(350f, scene.PhotoCamera.transform.eulerAngles.x, 2);
+    }
 }
