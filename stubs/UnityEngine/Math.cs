@@ -44,7 +44,7 @@ namespace UnityEngine
         {
             Vector3 toTarget = target - current;
             float distance = toTarget.magnitude;
-            return distance <= maxDistanceDelta || distance == 0f ? target : current + toTarget * (maxDistanceDelta / distance);
+            return distance <= maxDistanceDelta ? target : current + toTarget * (maxDistanceDelta / distance);
         }
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);

@@ -34,6 +34,7 @@ namespace UnityEngine
         internal static void Simulate(float step)
         {
             List<BoxCollider> colliders = Engine.Live<BoxCollider>().ToList();
+            List<BoxCollider> statics = colliders.Where(c => !c.isTrigger && !c.GetComponent<Rigidbody>()).ToList();
             foreach (Rigidbody body in Engine.Live<Rigidbody>())
             {
                 if (body.useGravity) body.linearVelocity += gravity * step;
@@ -46,7 +47,7 @@ namespace UnityEngine
                 if (!box || body.linearVelocity.y > 0f) continue;
 
                 // Coming down onto a static box stops on its top.
-                foreach (BoxCollider ground in colliders.Where(c => !c.isTrigger && !c.GetComponent<Rigidbody>()))
+                foreach (BoxCollider ground in statics)
                 {
                     if (bottomBefore >= ground.Max.y - 1e-3f && box.Overlaps(ground))
                     {
