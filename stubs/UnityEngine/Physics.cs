@@ -97,8 +97,11 @@ namespace UnityEngine
         internal Vector3 Min => transform.position + center - size * 0.5f;
         internal Vector3 Max => transform.position + center + size * 0.5f;
 
-        internal bool Overlaps(BoxCollider other) =>
-            Min.x < other.Max.x && other.Min.x < Max.x && Min.y < other.Max.y && other.Min.y < Max.y && Min.z < other.Max.z && other.Min.z < Max.z;
+        internal bool Overlaps(BoxCollider other)
+        {
+            Vector3 min = Min, max = Max, otherMin = other.Min, otherMax = other.Max;
+            return min.x < otherMax.x && otherMin.x < max.x && min.y < otherMax.y && otherMin.y < max.y && min.z < otherMax.z && otherMin.z < max.z;
+        }
 
         internal float Distance(Vector3 point)
         {
