@@ -4,7 +4,7 @@ using UnityEngine.InputSystem; // NOUVEAU SYSTÈME
 public class FirstPersonVehicleCamera : MonoBehaviour
 {
     [Header("Camera Settings")]
-    public float mouseSensitivity = 10f;
+    public float mouseSensitivity = 0.2f;
     public float minXRotation = -60f; 
     public float maxXRotation = 60f;  
     public float minYRotation = -90f; 
@@ -27,15 +27,17 @@ public class FirstPersonVehicleCamera : MonoBehaviour
     void Update()
     {
         if (Mouse.current == null) return;
+        // While the game is paused, the view stays still.
+        if (Time.timeScale == 0f) return;
 
         // NOUVEAU SYSTÈME : Lecture fluide du mouvement de la souris
         Vector2 mouseDelta = Mouse.current.delta.ReadValue();
         
-        // On multiplie par Time.deltaTime pour que la sensibilité ne dépende pas des FPS
-        float mouseX = mouseDelta.x * mouseSensitivity * Time.deltaTime;
-        // With sensitivity 10, a 20-pixel move at 60 fps turns about 3.3 degrees. When the
-        // timescale is zero, the view stays still.
-        float mouseY = mouseDelta.y * mouseSensitivity * Time.deltaTime;
+        // Le delta est déjà le mouvement de cette frame : on ne le multiplie pas par Time.deltaTime,
+        // pour que la sensibilité ne dépende pas des FPS
+        float mouseX = mouseDelta.x * mouseSensitivity;
+        // With sensitivity 0.2, a 20-pixel move turns 4 degrees at any frame rate.
+        float mouseY = mouseDelta.y * mouseSensitivity;
 
         // Vertical rotation
         xRotation -= mouseY;

@@ -130,7 +130,11 @@ public class PhotoModeManager : MonoBehaviour
 
         // Names resolve to the second, so two shots taken in the same second share one file name.
         string fileName = "Photo_" + System.DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png";
-        ScreenCapture.CaptureScreenshot(folder + fileName);
+        // Read the screen now, while the UI is still hidden: a deferred capture would land on a
+        // later frame that shows the UI again.
+        Texture2D shot = ScreenCapture.CaptureScreenshotAsTexture();
+        File.WriteAllBytes(folder + fileName, shot.EncodeToPNG());
+        Destroy(shot);
         Debug.Log("Photo sauvegardée dans : " + folder + fileName);
 
         if (photoModeUI) photoModeUI.SetActive(true);

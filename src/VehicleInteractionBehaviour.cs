@@ -53,6 +53,8 @@ public class VehicleInteractionBehaviour : MonoBehaviour
     private void EntrerDansLeVehicule()
     {
         isInsideVehicle = true;
+        // Switching the player off raises no trigger exit, so nearness is found again on exit.
+        isPlayerNear = false;
 
         if (interactionUI != null) interactionUI.SetActive(false); 
         
@@ -80,7 +82,7 @@ public class VehicleInteractionBehaviour : MonoBehaviour
 
         playerInstance.SetActive(true);
 
-        if (interactionUI != null) interactionUI.SetActive(true); 
+        if (interactionUI != null) interactionUI.SetActive(isPlayerNear); 
         if (vehicleCamera != null) vehicleCamera.gameObject.SetActive(false); 
         if (playerCamera != null) playerCamera.gameObject.SetActive(true); 
 

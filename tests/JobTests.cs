@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using Xunit;
 
 /// <summary>
@@ -106,6 +107,10 @@ public class JobTests
         scene.Run("e");
         scene.Run("mouse 100 0");
         Assert.Equal(new Vector3(0, 20, 0), Rounded(scene.CarCamera.transform.eulerAngles));
+        // The same movement turns as far in a frame of half the time.
+        Mouse.current.delta.Set(new Vector2(100, 0));
+        Engine.Step(0.01f);
+        Assert.Equal(new Vector3(0, 40, 0), Rounded(scene.CarCamera.transform.eulerAngles));
         scene.Run("mouse 1000 -1000");
         Assert.Equal(new Vector3(60, 90, 0), Rounded(scene.CarCamera.transform.eulerAngles));
         scene.Run("p");
