@@ -1,5 +1,5 @@
 using UnityEngine;
-using UnityEngine.InputSystem; // NOUVEAU SYSTÈME
+using UnityEngine.InputSystem;
 
 public class FirstPersonVehicleCamera : MonoBehaviour
 {
@@ -30,7 +30,7 @@ public class FirstPersonVehicleCamera : MonoBehaviour
         // While the game is paused, the view stays still.
         if (Time.timeScale == 0f) return;
 
-        // NOUVEAU SYSTÈME : Lecture fluide du mouvement de la souris
+        // Lecture fluide du mouvement de la souris
         Vector2 mouseDelta = Mouse.current.delta.ReadValue();
         
         // Le delta est déjà le mouvement de cette frame : on ne le multiplie pas par Time.deltaTime,

@@ -25,7 +25,7 @@ public class MovementBehaviour : MonoBehaviour
     [SerializeField] private LayerMask groundLayer;
 
     [Header("Références (Requises)")]
-    [SerializeField] private Animator animator; // NOUVEAU : La référence vers l'Animator
+    [SerializeField] private Animator animator; // La référence vers l'Animator
 
     // Privées
     private Rigidbody rb;
@@ -83,7 +83,7 @@ public class MovementBehaviour : MonoBehaviour
             }
         }
 
-        // NOUVEAU : On envoie les données visuelles en continu
+        // On envoie les données visuelles en continu
         MettreAJourAnimations();
     }
 
@@ -128,7 +128,7 @@ public class MovementBehaviour : MonoBehaviour
             float forceSaut = Mathf.Sqrt(jumpHeight * -2f * Physics.gravity.y);
             rb.AddForce(Vector3.up * forceSaut, ForceMode.VelocityChange);
             
-            // NOUVEAU : On déclenche l'animation de saut (qui est un "Trigger" dans Unity, pas un booléen)
+            // On déclenche l'animation de saut (qui est un "Trigger" dans Unity, pas un booléen)
             if (animator != null) animator.SetTrigger(animJumpHash);
             
             demandeSaut = false;
@@ -142,7 +142,7 @@ public class MovementBehaviour : MonoBehaviour
         }
     }
 
-    // NOUVEAU : La fonction qui gère la transition entre Idle, Run et Saut
+    // La fonction qui gère la transition entre Idle, Run et Saut
     private void MettreAJourAnimations()
     {
         if (animator == null) return;

@@ -16,7 +16,7 @@ public class VehicleInteractionBehaviour : MonoBehaviour
     [SerializeField] private Camera vehicleCamera; 
 
     [Header("Liaison Mode Photo")]
-    [SerializeField] private PhotoModeManager photoModeManager; // <--- SLOT AJOUTÉ ICI
+    [SerializeField] private PhotoModeManager photoModeManager;
 
     [Header("Interface Utilisateur (UI)")]
     [SerializeField] private GameObject interactionUI;
@@ -67,7 +67,7 @@ public class VehicleInteractionBehaviour : MonoBehaviour
         if (vehicleCamera != null) vehicleCamera.gameObject.SetActive(true); 
 
         // On informe le PhotoModeManager que la caméra active est maintenant celle de la voiture
-        if (photoModeManager != null) photoModeManager.activeCamera = vehicleCamera; // <--- CONNEXION ICI
+        if (photoModeManager != null) photoModeManager.activeCamera = vehicleCamera;
     }
 
     private void SortirDuVehicule()
@@ -87,7 +87,7 @@ public class VehicleInteractionBehaviour : MonoBehaviour
         if (playerCamera != null) playerCamera.gameObject.SetActive(true); 
 
         // On informe le PhotoModeManager que la caméra active est revenue au Joueur
-        if (photoModeManager != null) photoModeManager.activeCamera = playerCamera; // <--- CONNEXION ICI
+        if (photoModeManager != null) photoModeManager.activeCamera = playerCamera;
     }
 
     private void OnTriggerEnter(Collider other)
